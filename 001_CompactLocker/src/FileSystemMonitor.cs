@@ -67,10 +67,12 @@ namespace CompactLocker
 			while(true)
 			{
                 // A new FileInfo each pass rereads the file's times. FileInfo caches them after
-                // first access, so m_MonitoredFile keeps its first reading.
+                // first access, so m_MonitoredFile is refreshed on a change: the baseline moves
+                // to the new time and each change is reported once.
                 FileInfo fiTemp = new FileInfo(m_MonitoredFile.FullName);
 				if(fiTemp.LastWriteTime != m_MonitoredFile.LastWriteTime)
 				{
+                    m_MonitoredFile.Refresh();
 					OnChange(new FileSystemMonitorEventArgs());
 				}
 			}			

@@ -35,7 +35,7 @@ namespace NorroLin
         /// <returns></returns>
         public static string GetAssemblyPath()
         {
-            return Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+            return Path.GetDirectoryName(new System.Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
         }
 
         /// <summary>

@@ -1,0 +1,17 @@
+using System;
+using System.Windows.Forms;
+
+namespace CompactLocker
+{
+    /// <summary>
+    /// Application entry point.
+    /// </summary>
+    static class Program
+    {
+        [STAThread]
+        static void Main()
+        {
+            Application.Run(new MainForm());
+        }
+    }
+}

@@ -51,12 +51,16 @@ namespace CompactLocker.Tests
             });
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
-            Assert.True(thread.Join(90000), "UI test timed out; dialogs seen: " + string.Join(" / ", ui.Seen.ToArray()));
+            if (!thread.Join(90000))
+            {
+                thread.Abort();
+                Assert.True(false, "UI test timed out; dialogs seen: " + string.Join(" / ", ui.Seen.ToArray()));
+            }
             if (error != null)
             {
                 throw new Exception("UI test failed; dialogs seen: " + string.Join(" / ", ui.Seen.ToArray()), error);
             }
-            Assert.Equal(0, ui.m_nUnexpected);
+            Assert.True(ui.m_nUnexpected == 0, "unexpected dialogs or failed steps: " + string.Join(" / ", ui.Seen.ToArray()));
             Assert.Empty(ui.m_Steps);
             return ui;
         }
@@ -77,6 +81,9 @@ namespace CompactLocker.Tests
             }
             if (top == null || top == m_LastHandled) { return; }
             m_LastHandled = top;
+            // A form shown again after it was hidden (a dialog kept for reuse) is a new showing.
+            top.VisibleChanged -= Hidden;
+            top.VisibleChanged += Hidden;
             Seen.Add(Describe(top));
             Action<Form> step;
             if (m_Steps.Count == 0)
@@ -89,8 +96,23 @@ namespace CompactLocker.Tests
                 step = m_Steps.Dequeue();
             }
             // Run from the message loop, not inside the tick, so that the dialogs a step opens
-            // are answered too.
-            top.BeginInvoke(step, top);
+            // are answered too. A failing step closes its form and fails the test.
+            top.BeginInvoke(new Action<Form>(delegate(Form f)
+            {
+                try { step(f); }
+                catch (Exception ex)
+                {
+                    m_nUnexpected++;
+                    Seen.Add("STEP FAILED: " + ex);
+                    f.DialogResult = DialogResult.Cancel;
+                    f.Close();
+                }
+            }), top);
+        }
+
+        private void Hidden(object sender, EventArgs e)
+        {
+            if (sender == m_LastHandled && !m_LastHandled.Visible) { m_LastHandled = null; }
         }
 
         /// <summary>

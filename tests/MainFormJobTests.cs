@@ -70,7 +70,7 @@ namespace CompactLocker.Tests
 
                 u.Answer(Ui.Pick(strScratch, "a.txt"), Ui.Press(DialogResult.No));
                 Toolbar(form, "tbarbtnAddFile");
-                Assert.True(u.Saw(Resources.GetString("STR_MSGBOX_SAFE_OVERWRITEFILE")));
+                Assert.True(u.Saw(string.Format(Resources.GetString("STR_MSGBOX_SAFE_OVERWRITEFILE"), "a.txt")));
 
                 // Past AppConst.UnregisteredMaxSafeSize (5): a folder of three on top of three,
                 // then a single file on top of five.

@@ -6,7 +6,6 @@ using System.Threading;
 using System.Windows.Forms;
 
 using Microsoft.Win32;
-using NorroLin;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -153,7 +152,7 @@ namespace CompactLocker.Tests
         }
 
         /// <summary>
-        /// Walks a FileDialogForm to the folder of pstrPath by its double-click, selects the entry
+        /// Walks a FileDialogForm to pstrFolder by its double-click, selects pstrEntry
         /// (or nothing, for null) and presses OK.
         /// </summary>
         public static Action<Form> Pick(string pstrFolder, string pstrEntry)
@@ -228,7 +227,7 @@ namespace CompactLocker.Tests
             }
             MainForm.GlobalPassword = AppConst.TerminatePassword;
             MainForm.m_TempString = "";
-            string strScratch = Path.Combine(Path.GetTempPath(), "cl-" + Guid.NewGuid().ToString("N"));
+            string strScratch = Path.Combine(Environment.GetEnvironmentVariable("HOME"), "cl-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(strScratch);
             return strScratch;
         }

@@ -855,7 +855,7 @@ namespace CompactLocker
                 {
                     // The default button is No, so a stray Enter keeps the existing encrypted
                     // entry.
-                    if (MessageBox.Show(Resources.GetString("STR_MSGBOX_SAFE_OVERWRITEFILE"),
+                    if (MessageBox.Show(String.Format(Resources.GetString("STR_MSGBOX_SAFE_OVERWRITEFILE"), System.IO.Path.GetFileName(strInputFullPath)),
                                     Resources.GetString("STR_MSGBOX_DELETE_TITLE1"),
                                     MessageBoxButtons.YesNo,
                                     MessageBoxIcon.Question,

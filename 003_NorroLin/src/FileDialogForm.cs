@@ -53,7 +53,7 @@ namespace NorroLin.FileDialog
             // 
             // colName
             // 
-            this.colName.Width = 210;
+            this.colName.Width = 190;
             // 
             // btnOK
             // 

@@ -23,6 +23,11 @@ namespace CompactLocker.Tests
 
             Assert.True(Encryption.DecryptFileRijndael(strPlain + ".enc", strPlain + ".dec", "secret" + AppConst.SaltValue));
             Assert.Equal(File.ReadAllBytes(strPlain), File.ReadAllBytes(strPlain + ".dec"));
+
+            // A wrong password fails, and leaves both files free for the next try.
+            Assert.ThrowsAny<System.Security.Cryptography.CryptographicException>(delegate { Encryption.DecryptFileRijndael(strPlain + ".enc", strPlain + ".dec", "wrong"); });
+            Assert.True(Encryption.DecryptFileRijndael(strPlain + ".enc", strPlain + ".dec", "secret" + AppConst.SaltValue));
+            Assert.Equal(File.ReadAllBytes(strPlain), File.ReadAllBytes(strPlain + ".dec"));
         }
 
         [Fact]

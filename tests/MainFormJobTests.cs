@@ -109,9 +109,19 @@ namespace CompactLocker.Tests
                 Select(form, 0);
                 u.Answer(Ui.Pick(strOut, null));
                 Toolbar(form, "tbarDecryptFileTo");
+                Assert.Equal("alpha text", File.ReadAllText(Path.Combine(strOut, "a.txt")));
+
+                // A cancelled picker decrypts nothing; the next Add lists files again.
+                File.Delete(Path.Combine(strOut, "a.txt"));
+                u.Answer(Ui.Press(DialogResult.Cancel));
+                Toolbar(form, "tbarDecryptFileTo");
+                Assert.False(File.Exists(Path.Combine(strOut, "a.txt")));
+                Env.Write(strScratch, "b.txt", "bravo text");
+                u.Answer(Ui.Pick(strScratch, "b.txt"));
+                Toolbar(form, "tbarbtnAddFile");
+                Assert.Equal(2, List(form).Items.Count);
             });
             Assert.True(ui.Saw(Resources.GetString("STR_MSGBOX_SELECT_ENTRY")));
-            Assert.Equal("alpha text", File.ReadAllText(Path.Combine(strOut, "a.txt")));
         }
 
         [Fact]
@@ -146,8 +156,9 @@ namespace CompactLocker.Tests
                 MainForm form = StartWithEntry(u, strScratch);
                 byte[] abOldEntry = File.ReadAllBytes(InSafe("a.txt"));
 
+                // No overwrite is asked: an entry left under the old key would be lost.
                 u.Answer(Ui.Click("btnOK", "txtPassword", "second", "txtConfirm", "second"),
-                         Ui.Press(DialogResult.OK), Ui.Press(DialogResult.Yes));
+                         Ui.Press(DialogResult.OK));
                 Toolbar(form, "tbarChangePassword");
                 Assert.NotEqual(abOldEntry, File.ReadAllBytes(InSafe("a.txt")));
                 Assert.Empty(Directory.GetFiles(AppConst.TempFolderDirectoryName));
@@ -211,8 +222,8 @@ namespace CompactLocker.Tests
                 u.Answer(Ui.Press(DialogResult.Yes), Ui.Press(DialogResult.Yes));
                 Toolbar(form, "tbarClose");
                 Assert.False(form.Visible);
-                File.Delete(Path.Combine(AppConst.TempFolderDirectoryName, "left.txt"));
             });
+            Assert.False(File.Exists(Path.Combine(AppConst.TempFolderDirectoryName, "left.txt")));
             Assert.True(ui.Saw(Resources.GetString("STR_MSGBOX_SHUTDOWN_DELETE_TEMP")));
             Assert.True(File.Exists(InSafe("left.txt")));
             Assert.NotEqual("left behind", File.ReadAllText(InSafe("left.txt")));

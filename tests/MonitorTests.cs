@@ -35,6 +35,21 @@ namespace CompactLocker.Tests
             {
                 thread.Abort();
             }
+
+            // A path set before monitoring is the file watched.
+            string strOther = Env.Write(Path.GetDirectoryName(strFile), "other.txt", "o1");
+            monitor = new FileSystemMonitor(strFile);
+            monitor.Path = strOther;
+            FileInfo changed = null;
+            monitor.ChangeEvent += delegate(object o, FileInfo f, FileSystemMonitor.FileSystemMonitorEventArgs e) { changed = f; };
+            thread = new Thread(monitor.MonitorFiles);
+            thread.IsBackground = true;
+            thread.Start();
+            Thread.Sleep(300);
+            File.SetLastWriteTime(strOther, dtStart.AddSeconds(5));
+            Thread.Sleep(500);
+            thread.Abort();
+            Assert.Equal(strOther, changed.FullName);
         }
 
         [Fact]

@@ -53,6 +53,13 @@ namespace CompactLocker.Tests
                 Assert.Equal(DialogResult.Cancel, Show(PasswordFormState.Login));
                 Assert.True(u.Saw(Resources.GetString("STR_PASSFORM_LOGINCANCEL")));
                 Assert.Equal(AppConst.TerminatePassword, MainForm.GlobalPassword);
+
+                // Cancelled at the start, the main window is left without its list and toolbar.
+                u.Answer(Ui.Click("btnClose"), Ui.Click("btnCancel"), Ui.Press(DialogResult.OK));
+                using (MainForm form = new MainForm())
+                {
+                    Assert.Empty(form.Controls);
+                }
             });
         }
 

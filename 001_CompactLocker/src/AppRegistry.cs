@@ -52,6 +52,7 @@ namespace CompactLocker
                     Registry.CurrentUser.OpenSubKey(AppConst.RegistrySettings, false);
 
                 object value = rkAppSettingsKey.GetValue(AppConst.PasswordRegistryValueName);
+                rkAppSettingsKey.Close();
 
                 // A missing value casts to null as well. A value of another kind raises
                 // InvalidCastException, which is not caught here.
@@ -83,6 +84,7 @@ namespace CompactLocker
                 rkAppSettingsKey.SetValue(AppConst.PasswordRegistryValueName,
                                           rkObject,
                                           RegistryValueKind.Binary);
+                rkAppSettingsKey.Close();
 
                 return true;
             }
@@ -102,8 +104,10 @@ namespace CompactLocker
 
                 // An absent value yields the default Safe folder under the assembly path, matching
                 // AppConst.SafeFolderDirectoryName.
-                return (string)rkAppSettingsKey.GetValue("SafeFolderPath",
+                string strPath = (string)rkAppSettingsKey.GetValue("SafeFolderPath",
                     Common.GetAssemblyPath() + @"\Safe");
+                rkAppSettingsKey.Close();
+                return strPath;
             }
 
             set
@@ -112,6 +116,7 @@ namespace CompactLocker
                     Registry.CurrentUser.OpenSubKey(AppConst.RegistrySettings, true);
 
                 rkAppSettingsKey.SetValue("SafeFolderPath", value, RegistryValueKind.String);
+                rkAppSettingsKey.Close();
             }
         }
 
@@ -127,8 +132,10 @@ namespace CompactLocker
 
                 // An absent value yields the default Temp folder under the assembly path, matching
                 // AppConst.TempFolderDirectoryName.
-                return (string)rkAppSettingsKey.GetValue("TempFolderPath",
+                string strPath = (string)rkAppSettingsKey.GetValue("TempFolderPath",
                     Common.GetAssemblyPath() + @"\Temp");
+                rkAppSettingsKey.Close();
+                return strPath;
             }
 
             set
@@ -137,6 +144,7 @@ namespace CompactLocker
                     Registry.CurrentUser.OpenSubKey(AppConst.RegistrySettings, true);
 
                 rkAppSettingsKey.SetValue("TempFolderPath", value, RegistryValueKind.String);
+                rkAppSettingsKey.Close();
             }
 
         }

@@ -85,9 +85,8 @@ namespace CompactLocker
         public string Path
         {
             get { return m_strPath; }
-            // Changes only the stored string; the monitored file stays the one given to the
-            // constructor.
-            set { m_strPath = value; }
+            // The monitored file follows the path, so MonitorFiles watches the new one.
+            set { m_strPath = value; m_MonitoredFile = new FileInfo(value); }
         }
 
         /// <summary>

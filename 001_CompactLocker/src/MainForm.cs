@@ -324,6 +324,9 @@ namespace CompactLocker
             if (!InitApp())
             {
                 Close();
+                // Close does not end the constructor, so the start stops here.
+                Application.Exit();
+                return;
             }
 
             // With no stored password value the dialog runs in NewUser mode to create one;
@@ -334,13 +337,16 @@ namespace CompactLocker
                 if (DialogResult.OK != dlgReturn)
                 {
                     Application.Exit();
+                    return;
                 }
                 AppPassword.Dispose();
                 // GlobalPassword keeps its starting value "Term" unless the dialog stored a key,
-                // so "Term" here means no login took place.
+                // so "Term" here means no login took place. Application.Exit does not end the
+                // constructor, so the form is left unbuilt.
                 if (GlobalPassword == "Term")
                 {
                     Application.Exit();
+                    return;
                 }
                 
                 InitializeComponent();
@@ -393,8 +399,12 @@ namespace CompactLocker
                     // Register user can create temp folders wherever he likes
                     if (System.IO.Directory.Exists(AppRegistry.TempFolderPath))
                     {
-                        // The registry temp folder is used only if it already exists. Otherwise
-                        // AppTempPath is left as it was.
+                        AppTempPath = AppRegistry.TempFolderPath;
+                    }
+                    else
+                    {
+                        // A missing registry temp folder is created, as the safe folder is above.
+                        System.IO.Directory.CreateDirectory(AppRegistry.TempFolderPath);
                         AppTempPath = AppRegistry.TempFolderPath;
                     }
                 }
@@ -414,9 +424,9 @@ namespace CompactLocker
                     }
                     catch (Exception ex)
                     {
-                        System.IO.Directory.CreateDirectory(AppConst.TempFolderDirectoryName);
-                        AppRegistry.TempFolderPath = AppConst.TempFolderDirectoryName;
-                        AppTempPath = AppConst.TempFolderDirectoryName;                       
+                        System.IO.Directory.CreateDirectory(AppConst.SafeFolderDirectoryName);
+                        AppRegistry.SafeFolderPath = AppConst.SafeFolderDirectoryName;
+                        AppSafePath = AppConst.SafeFolderDirectoryName;                       
                         MessageBox.Show(ex.Message);
                     }
                     ///Unregistered users can only create temp folders under the application directory
@@ -494,7 +504,7 @@ namespace CompactLocker
                 }
                 catch (Exception ex)
                 {
-
+                    MessageBox.Show(ex.Message);
                 }
             }//End of lock function
         }
@@ -702,10 +712,11 @@ namespace CompactLocker
 
                     // By now GlobalPassword holds the new key, which is the entered text with
                     // AppConst.SaltValue appended. Each temp copy is encrypted back into the safe
-                    // under that key, and it is deleted only after AddFileToSafe returns.
+                    // under that key, and it is deleted only after AddFileToSafe returns. The old
+                    // entry is removed first: its key is gone, so no overwrite is asked.
                     foreach (System.IO.FileInfo File in Common.IterateDirectoryRecursive(AppTempPath))
                     {
-
+                        System.IO.File.Delete(AppSafePath + "\\" + File.Name);
                         AddFileToSafe(File.FullName);
                         File.Delete();
                     }
@@ -721,7 +732,8 @@ namespace CompactLocker
         private void DecrypteFileTo()
 		{
 			FileDialog.ShowOnlyFolders = true;
-            FileDialog.ShowDialog();
+            if (DialogResult.OK != FileDialog.ShowDialog())
+                return;
             // Only the first selected entry is used. The output is the chosen folder plus the
             // entry's file name.
             ListViewItem lstItem = lstSafe.Items[lstSafe.SelectedIndices[0]];
@@ -955,6 +967,8 @@ namespace CompactLocker
                 catch (Exception ex1)
                 {
                     MessageBox.Show(ex1.Message);
+                    Cursor.Current = Cursors.Default;
+                    return false;
                 }
 
 				System.Diagnostics.Process Proc = new System.Diagnostics.Process();
@@ -1042,7 +1056,8 @@ namespace CompactLocker
 		private void miDecryptTo_Click(object sender, System.EventArgs e)
 		{
             FileDialog.ShowOnlyFolders = true;
-            FileDialog.ShowDialog();
+            if (DialogResult.OK != FileDialog.ShowDialog())
+                return;
 			// Only the first selected entry is decrypted, into the chosen folder under its own
 			// file name.
 			ListViewItem lstItem = lstSafe.Items[lstSafe.SelectedIndices[0]];
@@ -1120,6 +1135,7 @@ namespace CompactLocker
 			}
 			catch(Exception exp)
 			{
+				MessageBox.Show(exp.Message);
 				return false;
 			}
 		}
@@ -1149,6 +1165,7 @@ namespace CompactLocker
                     foreach (System.IO.FileInfo File in Common.IterateDirectoryRecursive(AppTempPath))
                     {
                         AddFileToSafe(File.FullName);
+                        File.Delete();
                     }
                 }
             }
@@ -1159,7 +1176,7 @@ namespace CompactLocker
         private void MainForm_Closed(object sender, System.EventArgs e)
         {
             // Files still in the temp folder are plain copies. Answering Yes encrypts each one
-            // back into the safe under its file name.
+            // back into the safe under its file name and deletes the plain copy.
             if (Common.IterateDirectoryRecursive(AppTempPath).Count > 0)
             {
                 if (DialogResult.Yes == MessageBox.Show(Resources.GetString("STR_MSGBOX_SHUTDOWN_DELETE_TEMP"), 
@@ -1171,6 +1188,7 @@ namespace CompactLocker
                     foreach (System.IO.FileInfo File in Common.IterateDirectoryRecursive(AppTempPath))
                     {
                         AddFileToSafe(File.FullName);
+                        File.Delete();
                     }
                 }
             }

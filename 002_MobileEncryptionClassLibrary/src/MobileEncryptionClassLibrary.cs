@@ -46,7 +46,7 @@ namespace MobileEncryptionClassLibrary
 			}
 			catch(System.IO.IOException x)
 			{
-				throw new System.IO.IOException();
+				throw new System.IO.IOException(x.Message, x);
 			}
 			catch(System.Exception x)
 			{
@@ -92,6 +92,8 @@ namespace MobileEncryptionClassLibrary
 			}	
 			catch(System.Exception x)
 			{
+				pfsRead.Close();
+				pfsWrite.Close();
 				throw x;
 			}
 		}
@@ -135,16 +137,22 @@ namespace MobileEncryptionClassLibrary
 			System.Security.Cryptography.RijndaelManaged Rijndael = new System.Security.Cryptography.RijndaelManaged();
 			System.Security.Cryptography.CryptoStream c = new System.Security.Cryptography.CryptoStream(pfsOutput,Rijndael.CreateDecryptor(bytePass, bytePass), System.Security.Cryptography.CryptoStreamMode.Write);
 			
-			while ((intChrNumVal = pfsInput.ReadByte())!=-1) 
+			try
 			{
-				c.WriteByte((byte) intChrNumVal);
+				while ((intChrNumVal = pfsInput.ReadByte())!=-1) 
+				{
+					c.WriteByte((byte) intChrNumVal);
+				}
+				//clean up
+				c.FlushFinalBlock();
+				c.Close();
 			}
-			//clean up
-			c.FlushFinalBlock();
-			c.Close();
-			
-			pfsInput.Close();
-			pfsOutput.Close();
+			finally
+			{
+				// A wrong password fails in FlushFinalBlock; the files are released all the same.
+				pfsInput.Close();
+				pfsOutput.Close();
+			}
 			c = null;
 			pfsInput=null;
 			pfsOutput=null;

@@ -323,9 +323,9 @@ namespace CompactLocker
             //initialize application environment. Create saef path and temporary folder
             if (!InitApp())
             {
+                // Close disposes the unshown form but does not end the constructor, so the start
+                // stops here and Program runs nothing.
                 Close();
-                // Close does not end the constructor, so the start stops here.
-                Application.Exit();
                 return;
             }
 

@@ -11,7 +11,12 @@ namespace CompactLocker
         [STAThread]
         static void Main()
         {
-            Application.Run(new MainForm());
+            MainForm AppMainForm = new MainForm();
+            // A start that failed has closed the form in its constructor.
+            if (!AppMainForm.IsDisposed)
+            {
+                Application.Run(AppMainForm);
+            }
         }
     }
 }

@@ -1,4 +1,3 @@
-using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
@@ -199,8 +198,11 @@ namespace CompactLocker.Tests
             {
                 MainForm form = StartWithEntry(u, strScratch);
                 Select(form, 0);
-                // The viewer step after the decryption cannot run under Mono (see README).
-                Assert.Throws<Win32Exception>(delegate { Toolbar(form, "tbarRun"); });
+                // The viewer step after the decryption cannot run under Mono (see README): its
+                // error is shown and the program goes on.
+                u.Answer(Ui.Press(DialogResult.OK));
+                Toolbar(form, "tbarRun");
+                Assert.True(u.Saw(Resources.GetString("STR_MSGBOX_ERROR_TITLE")));
                 string strTemp = Path.Combine(AppConst.TempFolderDirectoryName, "a.txt");
                 Assert.Equal("alpha text", File.ReadAllText(strTemp));
                 File.Delete(strTemp);

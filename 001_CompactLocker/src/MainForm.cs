@@ -999,6 +999,14 @@ namespace CompactLocker
 				Cursor.Current = Cursors.Default;
 				return false;
 			}
+			catch(System.ComponentModel.Win32Exception ex)
+			{
+				// No program opens the decrypted copy's type. It stays in the temp folder, which
+				// is offered back to the safe on close.
+				MessageBox.Show(ex.Message,Resources.GetString("STR_MSGBOX_ERROR_TITLE"));
+				Cursor.Current = Cursors.Default;
+				return false;
+			}
 		}
         /// <summary>
         /// This function creates a FileSystemMonitor instance, launches a thread for it

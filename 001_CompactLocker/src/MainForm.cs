@@ -277,8 +277,8 @@ namespace CompactLocker
         /// </summary>
         public static string GlobalPassword
         {
-            // Static, so the value is shared across all forms. It starts as "Term", which the
-            // constructor reads as not logged in.
+            // Static, so the value is shared across all forms. It starts as
+            // AppConst.TerminatePassword, which the constructor reads as not logged in.
             get{return strPassword;}
             set{strPassword=value;}
         }
@@ -289,7 +289,7 @@ namespace CompactLocker
         /// <summary>
         /// Global Password
         /// </summary>
-        private static string strPassword="Term";
+        private static string strPassword=AppConst.TerminatePassword;
         #endregion
         
         #region Constructor
@@ -340,10 +340,10 @@ namespace CompactLocker
                     return;
                 }
                 AppPassword.Dispose();
-                // GlobalPassword keeps its starting value "Term" unless the dialog stored a key,
-                // so "Term" here means no login took place. Application.Exit does not end the
-                // constructor, so the form is left unbuilt.
-                if (GlobalPassword == "Term")
+                // GlobalPassword keeps its starting value AppConst.TerminatePassword unless the
+                // dialog stored a key, so that value here means no login took place.
+                // Application.Exit does not end the constructor, so the form is left unbuilt.
+                if (GlobalPassword == AppConst.TerminatePassword)
                 {
                     Application.Exit();
                     return;

@@ -226,7 +226,7 @@ namespace CompactLocker.Tests
                 if (Directory.Exists(strFolder)) { Directory.Delete(strFolder, true); }
             }
             MainForm.GlobalPassword = AppConst.TerminatePassword;
-            MainForm.m_TempString = "";
+            MainForm.m_NewPassword = "";
             string strScratch = Path.Combine(Environment.GetEnvironmentVariable("HOME"), "cl-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(strScratch);
             return strScratch;

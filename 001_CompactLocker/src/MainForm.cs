@@ -285,7 +285,7 @@ namespace CompactLocker
         /// <summary>
         /// New password entered in the password form
         /// </summary>
-        internal static string m_TempString="";
+        internal static string m_NewPassword="";
         /// <summary>
         /// Global Password
         /// </summary>
@@ -690,9 +690,9 @@ namespace CompactLocker
             using (PasswordForm AppPassword = new PasswordForm(PasswordFormState.NewPassword))
             {
                 DialogResult dlgReturn = AppPassword.ShowDialog();
-                // An empty m_TempString means no new password was given, so the safe is left
+                // An empty m_NewPassword means no new password was given, so the safe is left
                 // untouched; the list is still rebuilt below.
-                if (DialogResult.OK == dlgReturn && m_TempString != "")
+                if (DialogResult.OK == dlgReturn && m_NewPassword != "")
                 {
                     Cursor.Current = Cursors.WaitCursor;                    
                     MessageBox.Show(Resources.GetString("STR_MSGBOX_CHANGE_PASSWORD"), 
@@ -708,7 +708,7 @@ namespace CompactLocker
                         DecryptFileTo(File.FullName, AppTempPath + "\\" + File.Name);
                     }
                     //replace all files with new password.
-                    GlobalPassword = m_TempString + AppConst.SaltValue;
+                    GlobalPassword = m_NewPassword + AppConst.SaltValue;
 
                     // By now GlobalPassword holds the new key, which is the entered text with
                     // AppConst.SaltValue appended. Each temp copy is encrypted back into the safe

@@ -172,7 +172,7 @@ namespace CompactLocker
             // with it; a first password is the key at once.
             if (m_State == PasswordFormState.NewPassword)
             {
-                MainForm.m_TempString = txtPassword.Text;
+                MainForm.m_NewPassword = txtPassword.Text;
             }
             else
             {

@@ -79,10 +79,8 @@ namespace CompactLocker
                 RegistryKey rkAppSettingsKey =
                     Registry.CurrentUser.OpenSubKey(AppConst.RegistrySettings, true);
 
-                object rkObject = pPasswordVal;
-
                 rkAppSettingsKey.SetValue(AppConst.PasswordRegistryValueName,
-                                          rkObject,
+                                          pPasswordVal,
                                           RegistryValueKind.Binary);
                 rkAppSettingsKey.Close();
 

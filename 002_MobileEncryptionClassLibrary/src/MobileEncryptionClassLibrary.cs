@@ -171,10 +171,9 @@ namespace MobileEncryptionClassLibrary
 		public static byte[] HashStringMD5(string pstrPasswordToHash)
 		{
 
-			string strSourceData = pstrPasswordToHash;
 			System.Text.UnicodeEncoding UEncode = new System.Text.UnicodeEncoding();
 			System.Security.Cryptography.MD5 MD5creator = new System.Security.Cryptography.MD5CryptoServiceProvider();
-			return(MD5creator.ComputeHash(UEncode.GetBytes(strSourceData)));
+			return(MD5creator.ComputeHash(UEncode.GetBytes(pstrPasswordToHash)));
 
 		}
 
